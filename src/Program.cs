@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+
+namespace G19Uno
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            // Must run before the first window is created.
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new frmMain());
+
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace G19Uno
+{
+    public enum eAIDifficulty
+    {
+        Easy, Normal, Hard
+    }
+}

@@ -292,8 +292,9 @@ namespace G19Uno
 
             // Sort cards
             Human_Player.SortCards();
-            // Runs after the flipped card is settled and the hand is sorted.
-            Human_Player.SetAllCardsPlayStatus();
+            // Runs after the flipped card is settled and the hands are dealt, for every player: the
+            // active one was refreshed before it held any card.
+            All_Players.ForEach(p => p.SetAllCardsPlayStatus());
         }
 
         // End the game

@@ -64,6 +64,13 @@ namespace G19Uno
 
         private void frmMain_Load(object sender, EventArgs e)
         {
+            // Mono raises Load a second time once the hidden form's handle is made again: the form
+            // stays hidden, and the LCD is set up only once.
+            if (this.LCD != null)
+            {
+                this.Hide();
+                return;
+            }
             // A return value of 0 from LcdInit is treated as success. Any other value shows an
             // error and closes the form.
             if (DMcLgLCD.LcdInit() == 0)

@@ -301,10 +301,10 @@ namespace G19Uno
             {
                 return;
             }
-            // Exactly one of the two cards is wild, and either the colours match or this card is
-            // an uncoloured wild. This lets a fresh wild be played on a coloured card, or a
-            // coloured card on a wild whose colour has been chosen.
-            if ((this.IsAnyWild ^ Level.Instance.FlippedCard.IsAnyWild) && ((Level.Instance.FlippedCard.CardColor == this.CardColor) || (this.CardColor == eCardColor.None)))
+            // Either card is wild, and either the colours match or this card is an uncoloured
+            // wild. This lets a fresh wild be played on a coloured card, or on a wild where
+            // stacking is allowed, or a coloured card on a wild whose colour has been chosen.
+            if ((this.IsAnyWild || Level.Instance.FlippedCard.IsAnyWild) && ((Level.Instance.FlippedCard.CardColor == this.CardColor) || (this.CardColor == eCardColor.None)))
             {
                 this.CanBePlayed = true;
             }

@@ -19,6 +19,7 @@ namespace G19Uno
         /// </summary>
         public MainMenu()
         {
+            BGImage = bg;
             AddChoice("newGame", "New Game");
 
             // Add Resume when the game is in progress

@@ -159,6 +159,13 @@ namespace G19Uno
                 base.OnKeyUp(e);
             }
 
+            // A click gives the window the keys, with or without a window manager.
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                Focus();
+                base.OnMouseDown(e);
+            }
+
             protected override void OnPaint(PaintEventArgs e)
             {
                 if (frame != null)

@@ -64,8 +64,8 @@ namespace G19Uno
 
         private void frmMain_Load(object sender, EventArgs e)
         {
-            // Mono raises Load a second time once the hidden form's handle is made again: the form
-            // stays hidden, and the LCD is set up only once.
+            // Mono raises Load a second time when Application.Run shows the form that the first
+            // Load hid: the form stays hidden, and the LCD is set up only once.
             if (this.LCD != null)
             {
                 this.Hide();

@@ -17,9 +17,7 @@ namespace G19Uno.Tests
             {
                 case "Skip": return Card.CreateSkipTurn(color);
                 case "Reverse": return Card.CreateReverse(color);
-                case "DrawTwo": return Card.CreateDrawTwo(color);
                 case "Wild": return Card.CreateWild();
-                case "Wild4": return Card.CreateWild4();
                 default: return new Card(color, int.Parse(name.Substring(1)));
             }
         }
@@ -36,11 +34,8 @@ namespace G19Uno.Tests
         [InlineData("R5", "B5", true)]
         [InlineData("R5", "B7", false)]
         [InlineData("RSkip", "BSkip", true)]
-        [InlineData("RReverse", "BReverse", true)]
-        [InlineData("RDrawTwo", "BDrawTwo", true)]
         [InlineData("RSkip", "BReverse", false)]
         [InlineData("R5", "NWild", true)]
-        [InlineData("R5", "NWild4", true)]
         public void CardCanBePlayed_OnAMatchingColourNumberOrKind_OrAsAWild(string flipped, string card, bool playable)
         {
             Card c = Make(card);

@@ -259,8 +259,9 @@ namespace G19Uno
                 }
                 if (this.ProceedToNextTurnAfterMove || flag)
                 {
-                    // IsSkipTurn is passed along so that NextTurn can skip the following player.
-                    Level.Instance.NextTurn(this.IsSkipTurn);
+                    // IsSkipTurn is passed along, for a card played onto the pile and not one drawn
+                    // into a hand, so that NextTurn can skip the following player.
+                    Level.Instance.NextTurn(this.IsSkipTurn && Level.Instance.FlippedCard == this);
                 }
                 this.ProceedToNextTurnAfterMove = false;
             }

@@ -103,6 +103,13 @@ namespace G19Uno.Tests
             player.SetAllCardsPlayStatus();
         }
 
+        protected static void OnTopOfTheStack(Card card)
+        {
+            var cards = (List<Card>)typeof(CardStack).GetField("Cards",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Level.Instance.CardStack);
+            cards.Add(card);
+        }
+
         protected static Player Human { get { return Level.Instance.Human_Player; } }
 
         protected static int HumanIdx { get { return Level.Instance.All_Players.Count - 1; } }

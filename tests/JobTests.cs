@@ -174,19 +174,21 @@ namespace G19Uno.Tests
         }
 
         [Theory]
-        [InlineData(eAIDifficulty.Easy)]
-        [InlineData(eAIDifficulty.Normal)]
-        public void AITurn_WithNothingPlayable_DrawsAndPasses(eAIDifficulty difficulty)
+        [InlineData(eAIDifficulty.Easy, true)]
+        [InlineData(eAIDifficulty.Normal, false)]
+        public void AITurn_WithNothingPlayable_DrawsPlaysWhatItCan_AndPasses(eAIDifficulty difficulty, bool drawsPlayable)
         {
             SettingsMgr.Instance.AIDifficulty = difficulty;
-            Card flipped = new Card(eCardColor.Red, 5);
-            StartGame(1, 0, flipped, new Card(eCardColor.Blue, 2));
+            StartGame(1, 0, new Card(eCardColor.Red, 5), new Card(eCardColor.Blue, 2));
+            // A skip that is drawn into the hand skips nobody.
+            Card drawn = drawsPlayable ? new Card(eCardColor.Red, 9) : Card.CreateSkipTurn(eCardColor.Green);
+            OnTopOfTheStack(drawn);
 
             Frame().Dispose();
             Land();
 
-            // The drawn card is played if it can be, else kept.
-            Assert.True(Level.AI_Players[0].Cards.Count == 2 ^ Level.FlippedCard != flipped);
+            Assert.Equal(drawsPlayable, Level.FlippedCard == drawn);
+            Assert.Equal(drawsPlayable ? 1 : 2, Level.AI_Players[0].Cards.Count);
             Assert.Same(Human, Level.ActivePlayer);
         }
 

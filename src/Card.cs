@@ -242,6 +242,7 @@ namespace G19Uno
                         // AI cards are stacked on the AI deck position, overriding the snapped
                         // location, since they are drawn face down.
                         this.SetLocation(this.MoveToPlayer.AIDeckLocation);
+                        this.MoveToPlayer.UpdateAICardCount();
                     }
                 }
                 this.MoveToPlayer = null;

@@ -189,6 +189,9 @@ namespace G19Uno.Tests
 
             Assert.Equal(drawsPlayable, Level.FlippedCard == drawn);
             Assert.Equal(drawsPlayable ? 1 : 2, Level.AI_Players[0].Cards.Count);
+            // The count shown on the AI's deck.
+            Assert.Equal(drawsPlayable ? "1" : "2", typeof(Player).GetField("CardCountStr",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Level.AI_Players[0]));
             Assert.Same(Human, Level.ActivePlayer);
         }
 

@@ -112,8 +112,6 @@ namespace G19Uno.Tests
 
         protected static Player Human { get { return Level.Instance.Human_Player; } }
 
-        protected static int HumanIdx { get { return Level.Instance.All_Players.Count - 1; } }
-
         /// <summary>
         /// Moves the hand's selection onto the card and plays it.
         /// </summary>

@@ -272,11 +272,13 @@ namespace G19Uno
             // Reset cards
             this.CardStack.Renew();
             this.CardStack.DealCards();
+            // The last game's face-up card is not part of the renewed deck.
+            FlippedCard = null;
 
             // Flip a card (Not a Wild though)
             do
             {
-                // Remove all cards but the first card
+                // Put a rejected wild back under the stack
                 if (FlippedCard != null)
                     this.CardStack.AddToBottom(FlippedCard);
 

@@ -35,6 +35,26 @@ namespace G19Uno.Tests
         }
 
         [Fact]
+        public void SecondNewGame_HoldsAsManyCardsInPlayAsTheFirst()
+        {
+            Press(B.BTN_SELECT);
+            int first = CardsInPlay();
+
+            Press(B.BTN_ESC);
+            Press(B.BTN_UP);
+            Press(B.BTN_SELECT);
+
+            Assert.Equal(first, CardsInPlay());
+        }
+
+        private static int CardsInPlay()
+        {
+            var stack = (System.Collections.Generic.List<Card>)typeof(CardStack).GetField("Cards",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Level.Instance.CardStack);
+            return stack.Count + Level.Instance.All_Players.Sum(p => p.Cards.Count) + 1;
+        }
+
+        [Fact]
         public void HumanPlaysAPlayableCard_ItLandsOnThePile_AndTheTurnPasses()
         {
             Card red7 = new Card(eCardColor.Red, 7);

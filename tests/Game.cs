@@ -103,11 +103,19 @@ namespace G19Uno.Tests
             player.SetAllCardsPlayStatus();
         }
 
+        // The draw pile's cards; nothing public exposes them.
+        protected static List<Card> Stack
+        {
+            get
+            {
+                return (List<Card>)typeof(CardStack).GetField("Cards",
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Level.Instance.CardStack);
+            }
+        }
+
         protected static void OnTopOfTheStack(Card card)
         {
-            var cards = (List<Card>)typeof(CardStack).GetField("Cards",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Level.Instance.CardStack);
-            cards.Add(card);
+            Stack.Add(card);
         }
 
         protected static Player Human { get { return Level.Instance.Human_Player; } }

@@ -49,9 +49,7 @@ namespace G19Uno.Tests
 
         private static int CardsInPlay()
         {
-            var stack = (System.Collections.Generic.List<Card>)typeof(CardStack).GetField("Cards",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Level.Instance.CardStack);
-            return stack.Count + Level.Instance.All_Players.Sum(p => p.Cards.Count) + 1;
+            return Stack.Count + Level.Instance.All_Players.Sum(p => p.Cards.Count) + 1;
         }
 
         [Fact]

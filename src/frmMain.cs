@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using G19Uno.Properties;
 using K = System.Windows.Forms.Keys;
@@ -24,6 +25,7 @@ namespace G19Uno
 
         private uint buttons = 0;
         private int config = 0;
+        private DMcLgLCD.cfgCallback configCallback;
 
         #endregion
 
@@ -161,7 +163,9 @@ namespace G19Uno
                     // Without a screen, the game loop never runs.
                     if (this.deviceType > 0)
                     {
-                        DMcLgLCD.LcdSetConfigCallback(new DMcLgLCD.cfgCallback(this.cfgCallback));
+                        // The library calls the delegate later, so the form holds on to it.
+                        this.configCallback = new DMcLgLCD.cfgCallback(this.cfgCallback);
+                        DMcLgLCD.LcdSetConfigCallback(this.configCallback);
 
                         this.timInput.Interval = SettingsMgr.Instance.InputTimerIntervalInMS;
                         this.timInput.Enabled = true;
@@ -216,14 +220,17 @@ namespace G19Uno
                 g.DrawString(string.Format("{0:D2}", 1000 / RenderTimer.Interval), this.TargetFPSFont, Brushes.Red, Point.Empty);
             }
 
+            // The HBITMAP stays this form's once sent, so it is freed each frame.
+            IntPtr hBitmap = this.LCD.GetHbitmap();
             if (1 == this.deviceType)
             {
-                DMcLgLCD.LcdUpdateBitmap(this.device, this.LCD.GetHbitmap(), 1);
+                DMcLgLCD.LcdUpdateBitmap(this.device, hBitmap, 1);
             }
             else
             {
-                DMcLgLCD.LcdUpdateBitmap(this.device, this.LCD.GetHbitmap(), 2);
+                DMcLgLCD.LcdUpdateBitmap(this.device, hBitmap, 2);
             }
+            DeleteObject(hBitmap);
             g.Dispose();
         }
 
@@ -272,6 +279,9 @@ namespace G19Uno
             }
             AudioMgr.Instance.Dispose();
         }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public void btnCallback(int deviceType, int dwButtons)
         {

@@ -3,7 +3,6 @@
 // handed there, and the window's keys are the soft buttons (arrows, Enter = select, Escape = back).
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace G19Uno
@@ -55,13 +54,11 @@ namespace G19Uno
         }
 
         /// <summary>
-        /// Copies the bitmap onto the window. The handle is the device's from here on and is freed
-        /// once copied, so a caller that hands one over every frame does not run out of memory.
+        /// Copies the bitmap onto the window. The handle stays the caller's, to free once sent.
         /// </summary>
         public static int LcdUpdateBitmap(int device, IntPtr hBitmap, int deviceType)
         {
             Image frame = Image.FromHbitmap(hBitmap);
-            GdipDisposeImage(hBitmap);
             if (window == null)
             {
                 frame.Dispose();
@@ -91,10 +88,6 @@ namespace G19Uno
         {
             return window == null ? 0u : window.ReadButtons();
         }
-
-        // Under Mono a GDI+ bitmap stands for the HBITMAP that GetHbitmap returns.
-        [DllImport("gdiplus")]
-        private static extern int GdipDisposeImage(IntPtr image);
 
         private class LcdWindow : Form
         {

@@ -25,9 +25,11 @@ namespace G19Uno
             string path = string.Format("Textures/{0}", subPath);
 
             FileStream fileStream = new FileStream(path, FileMode.Open);
-            // GDI+ may read an image lazily from its stream, so closing the stream right after
-            // FromStream can make later drawing fail for some formats.
-            Image image = Image.FromStream(fileStream);
+            // GDI+ may read an image lazily from its stream, so the image is copied whole before
+            // the stream is closed.
+            Image image;
+            using (Image streamImage = Image.FromStream(fileStream))
+                image = new Bitmap(streamImage);
             fileStream.Close();
 
             return image;

@@ -176,9 +176,8 @@ namespace G19Uno
             }
             else
             {
-                // Uses the Card type's own ordering, not SortCards, so the on-screen card
-                // locations are not recomputed here.
-                Cards.Sort();
+                // SortCards also lays the received cards out in the hand's rows.
+                SortCards();
                 CheckCorrectActiveCardIdx();
             }
 
@@ -189,7 +188,7 @@ namespace G19Uno
             }
             else
             {
-                otherPlayer.Cards.Sort();
+                otherPlayer.SortCards();
                 otherPlayer.CheckCorrectActiveCardIdx();
             }
         }

@@ -251,7 +251,17 @@ namespace G19Uno
         {
             if (SettingsMgr.Instance.PlayMusic)
             {
-                // Each call makes a new device and stream without freeing the ones it replaces.
+                // The song playing before is stopped, and its device and streams freed.
+                if (MusicWaveOutDevice != null)
+                {
+                    MusicWaveOutDevice.Stop();
+                    MusicWaveOutDevice.Dispose();
+                }
+                if (MusicMainOutputStream != null)
+                {
+                    MusicVolumeStream.Close();
+                    MusicMainOutputStream.Close();
+                }
                 MusicMainOutputStream = new LoopingWaveStream(this.CreateInputStream(MusicFolder + name, out MusicVolumeStream));
                 MusicWaveOutDevice = new WaveOut();
                 MusicWaveOutDevice.Init(MusicMainOutputStream);

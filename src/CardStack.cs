@@ -107,11 +107,11 @@ namespace G19Uno
         {
             int count = Cards.Count;
 
-            // Each position is swapped with any index in the whole list, not only the unshuffled
-            // rest, so the orders are not all equally likely.
+            // Each position is swapped with an index from the unshuffled rest only, so all the
+            // orders are equally likely.
             for (int i = 0; i < count; i++)
             {
-                Cards.Swap(i, Utils.RandomNr(0, count - 1));
+                Cards.Swap(i, Utils.RandomNr(i, count - 1));
             }
         }
 

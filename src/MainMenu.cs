@@ -11,7 +11,7 @@ namespace G19Uno
         private static readonly Point VersionLocation = new Point(0, 226);
 
         public static string Version;
-        Font VersionFont = new Font("Arial", 8, FontStyle.Regular);
+        static readonly Font VersionFont = new Font("Arial", 8, FontStyle.Regular);
         
         /// <summary>
         /// Resume is inserted only for a running game. That makes it index 1, which the

@@ -174,7 +174,7 @@ namespace G19Uno
             // length of Velocity pixels.
             if (Utils.DistanceBetween(this.MoveDest, this.DestRect.ToPointF()) <= Velocity)
             {
-                bool flag = false;
+                bool isColoredWild = false;
 
                 #region Play FX
                 AudioMgr.Instance.PlayFX("cardDrop1");
@@ -219,7 +219,7 @@ namespace G19Uno
                     // for a colour to be chosen elsewhere.
                     if (this.IsAnyWild && (this.CardColor != eCardColor.None))
                     {
-                        flag = true;
+                        isColoredWild = true;
                     }
                     if (this.IsReverse)
                     {
@@ -258,7 +258,7 @@ namespace G19Uno
                 {
                     Level.Instance.SwitchMode(eMode.AIs_Turn);
                 }
-                if (this.ProceedToNextTurnAfterMove || flag)
+                if (this.ProceedToNextTurnAfterMove || isColoredWild)
                 {
                     // IsSkipTurn is passed along, for a card played onto the pile and not one drawn
                     // into a hand, so that NextTurn can skip the following player.
@@ -321,11 +321,11 @@ namespace G19Uno
             else
             {
                 // Action cards of the same kind match whatever their colour.
-                bool flag = (Level.Instance.FlippedCard.IsReverse && this.IsReverse) ||
+                bool isSameActionKind = (Level.Instance.FlippedCard.IsReverse && this.IsReverse) ||
                     ((Level.Instance.FlippedCard.IsSkipTurn && this.IsSkipTurn) ||
                      ((Level.Instance.FlippedCard.IsDrawTwo && this.IsDrawTwo) || (Level.Instance.FlippedCard.IsRotateDecks && this.IsRotateDecks)));
 
-                if (flag)
+                if (isSameActionKind)
                 {
                     this.CanBePlayed = true;
                 }

@@ -471,9 +471,9 @@ namespace G19Uno
             CardCountStr = Cards.Count.ToString();
         }
         /// <summary>
-        /// Despite the name, this plays the first playable card in hand order.
+        /// Plays the first playable card in hand order.
         /// </summary>
-        private bool PlayRandomCard()
+        private bool PlayFirstPlayableCard()
         {
             for (int i = 0; i < Cards.Count; i++)
             {
@@ -631,7 +631,7 @@ namespace G19Uno
             switch (SettingsMgr.Instance.AIDifficulty)
             {
                 case eAIDifficulty.Easy:
-                    if (!PlayRandomCard())
+                    if (!PlayFirstPlayableCard())
                         DrawCard(true, true);
                     break;
                 case eAIDifficulty.Normal:

@@ -117,7 +117,7 @@ namespace G19Uno
                 g.DrawImage(BGImage, Utils.LCDRect);
 
             // Calculate choice height
-            float choiceHeight = g.MeasureString("ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890", ChoiceFont).Height;
+            float choiceHeight = g.MeasureString(Utils.MEASURE_STR, ChoiceFont).Height;
 
             // Loop through all choices and display them
             for (int idx = 0; idx < Choices.Count; idx++)

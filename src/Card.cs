@@ -165,7 +165,7 @@ namespace G19Uno
         {
             // Picks one of the four real colours and never None. This assumes RandomNr includes
             // both bounds.
-            this.ChoseWildColor((eCardColor)Utils.RandomNr(0x1, 0x4));
+            this.ChoseWildColor((eCardColor)Utils.RandomNr((int)eCardColor.Red, (int)eCardColor.Yellow));
         }
         public void Move()
         {

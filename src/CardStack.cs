@@ -9,7 +9,7 @@ namespace G19Uno
     /// </summary>
     public class CardStack
     {
-        private static readonly Rectangle RenderRect = new Rectangle(100, 77, 40, 56);
+        private static readonly Rectangle RenderRect = new Rectangle(100, 77, Card.WIDTH, Card.HEIGHT);
         private static readonly Font DeckCntFont = new Font("Arial", 14, FontStyle.Regular);
         private static readonly Point Location = new Point(85, 92);
         public bool HasFocus;

@@ -60,9 +60,9 @@ namespace G19Uno
         {
             base.HandleInput(buttons);
 
-            // Bit 2048 leaves to the main menu without calling Save, so changes are discarded. The
+            // ESC leaves to the main menu without calling Save, so changes are discarded. The
             // return choice saves them.
-            if ((buttons & 2048u) == 2048u)
+            if ((buttons & (uint)eGamePadButtons.BTN_ESC) == (uint)eGamePadButtons.BTN_ESC)
             {
                 Engine.ActiveMenu = new MainMenu();
             }

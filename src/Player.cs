@@ -73,12 +73,12 @@ namespace G19Uno
         private const int CARD_BOT_OFFSET = 25;
 
         // Button masks of the display's buttons.
-        private const uint LEFT_MASK = 256u;
-        private const uint RIGHT_MASK = 512u;
-        private const uint SELECT_MASK = 1024u;
-        private const uint BACK_MASK = 2048u;
-        private const uint UP_MASK = 4096u;
-        private const uint DOWN_MASK = 8192u;
+        private const uint LEFT_MASK = (uint)eGamePadButtons.BTN_LEFT;
+        private const uint RIGHT_MASK = (uint)eGamePadButtons.BTN_RIGHT;
+        private const uint SELECT_MASK = (uint)eGamePadButtons.BTN_SELECT;
+        private const uint BACK_MASK = (uint)eGamePadButtons.BTN_ESC;
+        private const uint UP_MASK = (uint)eGamePadButtons.BTN_UP;
+        private const uint DOWN_MASK = (uint)eGamePadButtons.BTN_DOWN;
 
         #endregion Fields and Properties
 
@@ -104,7 +104,7 @@ namespace G19Uno
             float offsetX = Utils.LCDRect.Width / nrOfAI;
             // Centres a 40 px wide deck in its slot: with a slot width of 106 and aiIdx 1, X = 106
             // + 53 - 20 = 139.
-            AIDeckLocation = new PointF(offsetX * aiIdx + offsetX / 2 - 20, 5);
+            AIDeckLocation = new PointF(offsetX * aiIdx + offsetX / 2 - Card.WIDTH / 2, 5);
         }
 
         #endregion Constructors
@@ -125,16 +125,16 @@ namespace G19Uno
             {
                 // Up to seven cards are spaced 40 px apart on one row.
                 for (int i = 0; i < Cards.Count; i++)
-                    Cards[i].SetLocation(new Point(15 + i * 40, 159));
+                    Cards[i].SetLocation(new Point(15 + i * Card.WIDTH, 159));
                 return;
             }
             // Eight to fourteen cards use two rows, 14 px apart vertically.
             if (Cards.Count <= CardsPerRow * 2) // two rows, max. 14 cards
             {
                 for (int i = 0; i < CardsPerRow; i++)
-                    Cards[i].SetLocation(new Point(15 + i * 40, 159));
+                    Cards[i].SetLocation(new Point(15 + i * Card.WIDTH, 159));
                 for (int i = CardsPerRow; i < Cards.Count; i++)
-                    Cards[i].SetLocation(new Point(15 + (i - CardsPerRow) * 40, 173));
+                    Cards[i].SetLocation(new Point(15 + (i - CardsPerRow) * Card.WIDTH, 173));
                 return;
             }
 
@@ -652,7 +652,7 @@ namespace G19Uno
         {
             if (IsAI)
             {
-                g.DrawImage(Card.BackTexture, new RectangleF(AIDeckLocation.X, AIDeckLocation.Y, 40, 56));
+                g.DrawImage(Card.BackTexture, new RectangleF(AIDeckLocation.X, AIDeckLocation.Y, Card.WIDTH, Card.HEIGHT));
                 g.DrawString(CardCountStr, AIDeckCntFont, Brushes.White, AIDeckCntLocation);
             }
             else

@@ -283,10 +283,9 @@ namespace G19Uno
                     this.CardStack.AddToBottom(FlippedCard);
 
                 // And flip it
-                Card card = this.CardStack.GetCard();
                 // The loop repeats until the face-up card is not a wild. Each rejected card goes
                 // back to the bottom of the stack before the next draw.
-                FlippedCard = card;
+                FlippedCard = this.CardStack.GetCard();
                 FlippedCard.SetLocation(FlippedCardLocation);
             }
             // No Wilds

@@ -119,8 +119,7 @@ namespace G19Uno
             float width;
             if (Values.Count == 0)
             {
-                SizeF size = g.MeasureString(DisplayName, font);
-                width = size.Width;
+                width = g.MeasureString(DisplayName, font).Width;
             }
             else
             {

@@ -46,7 +46,7 @@ namespace G19Uno
             if (sub == PointF.Empty)
                 return PointF.Empty;
 
-            return Extensions.Normalize(sub);
+            return sub.Normalize();
         }
 
         public static float DistanceBetween(Point A, Point B)
@@ -80,7 +80,7 @@ namespace G19Uno
         {
             // Works in hundredths, so the result has two decimals at most; (0.5, 1.5) draws an
             // integer from 50 to 150 and divides it by 100.
-            return ((float)rand.Next((int)(min * 100.0f), (int)(max * 100.0f) + 1)) / 100.0f;
+            return rand.Next((int)(min * 100.0f), (int)(max * 100.0f) + 1) / 100.0f;
         }
         
         /// <summary>
